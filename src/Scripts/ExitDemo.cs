@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ExitDemo : MonoBehaviour
+{
+    public void ExitDemoClicked()
+    {
+        Debug.Log("Exit Demo Button Has Been Clicked");
+        Application.Quit();
+    }
+}

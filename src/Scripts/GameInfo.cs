@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GameInfo : MonoBehaviour
+{
+    public void GameInfoButtonPressed()
+    {
+        Debug.Log("Game Info Button was pressed.");
+    }
+}
