@@ -170,6 +170,7 @@ public class GameTests
     [Theory]
     [InlineData(145, "PUSH", "$10.00")] // 19 each after the dealer draws
     [InlineData(32, "PLAYER LOST", "$9.00")] // 19 against 20
+    [InlineData(9, "DEALER BLACKJACK", "$9.00")] // 15 against DQ HA
     public void BlackjackStandEndsInAPushOrALoss(int seed, string log, string balance)
     {
         string[] screens = Play(seed, "click Blackjack", "click Bet", "click Stand", "wait 5");
@@ -187,6 +188,13 @@ public class GameTests
         Assert.Equal("H4 D2 SQ", Shown(screens[3], "Player Cards"));
         Assert.Equal("Game Info", Shown(screens[3], "Buttons"));
         Assert.Equal("$12.00", Shown(screens[4], "Balance Text"));
+    }
+
+    [Fact]
+    public void BlackjackDoubleToTwentyOnePaysOnlyTheBlackjack()
+    {
+        string[] screens = Play(8, "click Blackjack", "click Bet", "click Double", "wait 5"); // 16, then S5
+        Assert.Equal("$13.00", Shown(screens[4], "Balance Text"));
     }
 
     [Fact]

@@ -77,8 +77,8 @@ public class BlackjackGame : MonoBehaviour
                 Debug.Log("Dealer continues to deal");
                 CheckAces(Person.Dealer);
             }
+            EvaluateCards();
         }
-        EvaluateCards();
     }
 
     //Checks and destroys the card prefabs and updates UI 
@@ -315,7 +315,7 @@ public class BlackjackGame : MonoBehaviour
             DrawCard(Person.Player);
             ActivateGameButtons(false);
             CheckAces(Person.Player);
-            CheckBlackJack(Person.Player);
+            if (CheckBlackJack(Person.Player)) return;
             if (CheckBust(player_card_val_total))
             {
                 Debug.Log("PLAYER BUSTED");
