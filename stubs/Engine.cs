@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const double step = 1.0 / 64; // a power of two, so that game time adds up exactly
+        const double step = 1.0 / 64; // a power of two, so that game time adds up exactly
         public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         public static List<GameObject> objects = new List<GameObject>(); // the loaded scenes' objects
         public static string scene;

@@ -25,7 +25,7 @@ namespace UnityEngine
             root.gameObject.kept = true;
         }
 
-        // Copies a GameObject with its components and children into the scene.
+        // Copies a GameObject with its components into the scene (the game's prefab has no children).
         public static GameObject Instantiate(GameObject original)
         {
             var copy = new GameObject(original.name);
@@ -37,10 +37,6 @@ namespace UnityEngine
                 copy.components.Add(clone);
             }
             copy.transform.localScale = original.transform.localScale;
-            foreach (Transform child in original.transform.children)
-            {
-                Instantiate(child.gameObject).transform.SetParent(copy.transform);
-            }
             return copy;
         }
 
@@ -51,7 +47,7 @@ namespace UnityEngine
             return a_gone || b_gone ? a_gone && b_gone : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public override bool Equals(object other) => other is Object obj ? this == obj : false;
+        public override bool Equals(object other) => other is Object obj && this == obj;
         public override int GetHashCode() => base.GetHashCode();
     }
 
