@@ -24,7 +24,7 @@ public static class Program
 
     static void Command(string[] words, string line)
     {
-        string name = string.Join(" ", words, 1, Math.Max(words.Length - 1, 0));
+        string name = words.Length > 1 ? string.Join(" ", words, 1, words.Length - 1) : "";
         if (words.Length > 1 && words[0] == "click")
         {
             var button = Find<Button>(name);

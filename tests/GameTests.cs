@@ -133,16 +133,18 @@ public class GameTests
         Assert.Equal("Game Info, Hit, Stand, Double", Shown(screens[2], "Buttons"));
     }
 
-    [Fact]
-    public void BlackjackNaturalPaysTwoAndAHalfTimesTheBet()
+    [Theory]
+    [InlineData(11, "PLAYER WIN", "$11.50")] // DQ and CA
+    [InlineData(481, "PUSH", "$10.00")] // CA SK against SJ DA
+    public void BlackjackNaturalPaysTwoAndAHalfTimesTheBetUnlessTheDealerHasOneToo(int seed, string log, string balance)
     {
-        string[] screens = Play(11, "click Blackjack", "click Bet"); // DQ and CA
-        Assert.Contains("PLAYER BLACKJACK", screens[1]);
-        Assert.Equal("$11.50", Shown(screens[2], "Balance Text"));
+        string[] screens = Play(seed, "click Blackjack", "click Bet");
+        Assert.Contains(log, screens[1]);
+        Assert.Equal(balance, Shown(screens[2], "Balance Text"));
     }
 
     [Fact]
-    public void BlackjackHitOverTwentyOneLosesAndRevealsTheDealersCard()
+    public void BlackjackHitOverTwentyOneLosesAndRevealsTheDealersCardAndTwentyOneWins()
     {
         string[] screens = Play(2, "click Blackjack", "click Bet", "click Hit"); // 12, then C10
         Assert.Contains("PLAYER BUSTED", screens[2]);
@@ -150,6 +152,7 @@ public class GameTests
         Assert.Equal("D9 SK", Shown(screens[3], "Dealer Cards"));
         Assert.Equal("$9.00", Shown(screens[3], "Balance Text"));
         Assert.Equal("Game Info", Shown(screens[3], "Buttons"));
+        Assert.Equal("$11.00", Shown(Play(8, "click Blackjack", "click Bet", "click Hit")[3], "Balance Text")); // 16, then S5: 21 wins 2 x bet
     }
 
     [Fact]
@@ -171,6 +174,8 @@ public class GameTests
     [InlineData(145, "PUSH", "$10.00")] // 19 each after the dealer draws
     [InlineData(32, "PLAYER LOST", "$9.00")] // 19 against 20
     [InlineData(9, "DEALER BLACKJACK", "$9.00")] // 15 against DQ HA
+    [InlineData(442, "PLAYER LOST", "$9.00")] // 18 against HA S9: 20, no card drawn
+    [InlineData(555, "PLAYER LOST", "$9.00")] // 19 against CA C4, then S3 H6 H7: the ace is 1 again
     public void BlackjackStandEndsInAPushOrALoss(int seed, string log, string balance)
     {
         string[] screens = Play(seed, "click Blackjack", "click Bet", "click Stand", "wait 5");
@@ -191,10 +196,10 @@ public class GameTests
     }
 
     [Fact]
-    public void BlackjackDoubleToTwentyOnePaysOnlyTheBlackjack()
+    public void BlackjackDoubleToTwentyOnePaysTwiceTheDoubledBetOnce()
     {
         string[] screens = Play(8, "click Blackjack", "click Bet", "click Double", "wait 5"); // 16, then S5
-        Assert.Equal("$13.00", Shown(screens[4], "Balance Text"));
+        Assert.Equal("$12.00", Shown(screens[4], "Balance Text"));
     }
 
     [Fact]
@@ -258,7 +263,7 @@ public class GameTests
     [Fact]
     public void UnknownLinesAndButtonsAreSaidSo()
     {
-        string[] screens = Play(1, "click Bet", "jump");
-        Assert.Contains("No active button named \"Bet\"\nUnknown command: jump", screens[0]);
+        string[] screens = Play(1, "click Bet", " ", "jump");
+        Assert.Contains("No active button named \"Bet\"\nUnknown command:  \nUnknown command: jump", screens[0]);
     }
 }

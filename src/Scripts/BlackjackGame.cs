@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 
@@ -70,6 +71,7 @@ public class BlackjackGame : MonoBehaviour
 
         if(!CheckBlackJack(Person.Dealer))
         {
+            CheckAces(Person.Dealer); //Count the ace in the first two cards as 11 when that does not bust the hand.
             while (dealer_card_val_total < player_card_val_total && !CheckBust(dealer_card_val_total))
             {                
                 yield return new WaitForSeconds(1.5f);
@@ -238,7 +240,7 @@ public class BlackjackGame : MonoBehaviour
                 dealer_card_val_text.text = dealer_card_vals[1].ToString();
             }
             
-            //Activate all game buttons. Use-case: initial blackjack check that immediately declares victory for player.
+            //Activate all game buttons. Use-case: initial blackjack check that immediately declares victory for player (a push if the dealer has one too).
 
             if(!CheckBlackJack(Person.Player))
             {
@@ -362,7 +364,10 @@ public class BlackjackGame : MonoBehaviour
             }
             if (player_card_val_total == 21 || possible_card_val_total == 21)
             {
-                PlayerWon((betsize * 1.5f) + betsize);
+                float winnings = (betsize * 1.5f) + betsize; //A natural blackjack pays 3:2.
+                if (player_card_vals.Count > 2) winnings = betsize * 2; //21 after a hit or a double is an ordinary win.
+                else if (dealer_has_ace && dealer_card_val_total == 11) { winnings = betsize; RevealDealerFaceDown(); } //Dealer's natural blackjack pushes.
+                PlayerWon(winnings);
                 Debug.Log("PLAYER BLACKJACK");
                 player_card_val_text.text = "21";
                 StopGame();
@@ -415,6 +420,7 @@ public class BlackjackGame : MonoBehaviour
         {
             if (dealer_has_ace)
             {
+                dealer_card_val_total = dealer_card_vals.Sum(); //Ace counted as 1 again, as a new card may have been drawn.
                 int ace_high_total = dealer_card_val_total + 10;
                 Debug.Log($"Dealer first choice for total: {dealer_card_val_total}");
                 Debug.Log($"Dealer second choice for total: {ace_high_total}");
