@@ -88,7 +88,7 @@ public class Deck : MonoBehaviour
                 }
                 else
                 {
-                    card_value_real = (int)(card_value - '0');
+                    card_value_real = card_value - '0';
                 }
             }
             else
@@ -120,7 +120,7 @@ public class Deck : MonoBehaviour
                 }
                 else
                 {
-                    card_value_real = (int)(card_value - '0');
+                    card_value_real = card_value - '0';
                     card_value_letter = card_value_real;
                 }
             }
