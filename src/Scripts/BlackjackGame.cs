@@ -63,7 +63,7 @@ public class BlackjackGame : MonoBehaviour
    * The following are for the asynchronous coroutines that allow for delays in code, SPECIFICALLY to draw in the dealer.
    * */
 
-    System.Collections.IEnumerator DealerContinues()
+    IEnumerator DealerContinues()
     {
         RevealDealerFaceDown();
 
@@ -84,7 +84,7 @@ public class BlackjackGame : MonoBehaviour
     }
 
     //Checks and destroys the card prefabs and updates UI 
-    System.Collections.IEnumerator DelayDestroyCards()
+    IEnumerator DelayDestroyCards()
     {
         float delay = 3f;
         float delay2 = 0.5f;
