@@ -108,8 +108,7 @@ public class HighLowGame : MonoBehaviour
         {
             prediction = PlayerPrediction.High;
         }
-        string prediction_as_string = "" + prediction;
-        Debug.Log(string.Format("Player made a {0} prediction", prediction_as_string));
+        Debug.Log(string.Format("Player made a {0} prediction", prediction));
         collectbutton.SetActive(false);
         // Draw a card from the deck for the dealer to draw
         dealer_card.SetActive(true);
