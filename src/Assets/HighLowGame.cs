@@ -124,14 +124,14 @@ public class HighLowGame : MonoBehaviour
             // Player has predicted the next dealer's card will be higher
             case PlayerPrediction.High:
                 // Get the multiplier from paytable and the payout
-                float multiplier = Paytable.highpay_table[player_card_val - 1];
+                float high_multiplier = Paytable.highpay_table[player_card_val - 1];
                 // Check if the player prediction is correct
                 if (dealer_card_val > player_card_val)
                 {
                     StartCoroutine(DisplayWin()); //waits for win animation
-                    Debug.Log(string.Format("Player Has Won: ${0}", multiplier));
+                    Debug.Log(string.Format("Player Has Won: ${0}", high_multiplier));
                     // Update the winnings text here
-                    total_winnings = multiplier * betsize;
+                    total_winnings = high_multiplier * betsize;
                     betsize = total_winnings;
                     UpdateWinText();
                     UpdateBetText();
@@ -163,13 +163,13 @@ public class HighLowGame : MonoBehaviour
                 break;
             case PlayerPrediction.Low:
                 // Get the multiplier from paytable and the payout
-                float multiplier_ = Paytable.lowpay_table[player_card_val - 1];
+                float low_multiplier = Paytable.lowpay_table[player_card_val - 1];
                 if (dealer_card_val < player_card_val)
                 {
                     StartCoroutine(DisplayWin()); //waits for win animation
-                    Debug.Log(string.Format("Player Has Won: ${0}", multiplier_));
+                    Debug.Log(string.Format("Player Has Won: ${0}", low_multiplier));
                     // Update the winnings text here
-                    total_winnings = multiplier_ * betsize;
+                    total_winnings = low_multiplier * betsize;
                     betsize = total_winnings;
                     UpdateWinText();
                     UpdateBetText();
@@ -296,8 +296,8 @@ public class HighLowGame : MonoBehaviour
     }
     void UpdateBetText()
     {
-        string win_as_string = betsize.ToString("F2");
-        bet_text.text = "$" + win_as_string;
+        string bet_as_string = betsize.ToString("F2");
+        bet_text.text = "$" + bet_as_string;
     }
     void ResetBetText()
     {
